@@ -319,12 +319,12 @@ public class GameController : MonoBehaviour
 
     public void watchVideo()
     {
+        // Marks the pending reward as a continue before the ad opens, so the reward callback
+        // can tell it apart from watchVideo_WithoutContinue.
+        GD.is_waitingForReward = true;
         if (GD.rewardAd_type == 0)
         {
             GD.rewardAd_type = 1;
-            // Marks the pending reward as a continue before the ad opens, so the reward callback
-            // can tell it apart from watchVideo_WithoutContinue.
-            GD.is_waitingForReward = true;
             Ad_Manager._instance.ShowRewardVideo();
         }
         else if (GD.rewardAd_type == 1)

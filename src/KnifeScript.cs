@@ -306,6 +306,8 @@ public class KnifeScript : MonoBehaviour
 
                 Debug.Log("Total Ammo =" + GD.totalAmmo.ToString());
                 
+                GD.score++;
+
                 // Zero remaining throws means this was the last knife, so the logs break instead
                 // of playing the normal hit feedback.
                 if(GD.totalAmmo == 0)
@@ -331,8 +333,6 @@ public class KnifeScript : MonoBehaviour
                 gameObject.AddComponent<PolygonCollider2D>();
                 _particleSys.Play();
 
-                GD.score++;
-                
                 if (GD.totalAmmo != 0)
                 {
                     StartCoroutine(GameController._instance.CoinAnimation());
