@@ -130,7 +130,11 @@ public class Scene
         {
             GameObject log = gc.Logs[i] = Obj("Log" + (i + 1), gc.Log, 0, 6 - 2 * i);
             log.tag = "Log";
-            log.AddComponent<rotate_Cube>().Layer = i + 1;
+            rotate_Cube spin = log.AddComponent<rotate_Cube>();
+            spin.Layer = i + 1;
+            // Under 1, so the first frame of play turns it round at full speed and draws whether
+            // it slows down.
+            spin.direction_rot = 0.5f;
             log.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             log.AddComponent<CircleCollider2D>().radius = 1;
             log.SetActive(false);

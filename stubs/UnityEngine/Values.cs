@@ -132,18 +132,29 @@ namespace UnityEngine
     /// </summary>
     public static class PlayerPrefs
     {
-        public static string path = "playerprefs.txt";
-        static string loadedPath;
-        static readonly Dictionary<string, int> values = new Dictionary<string, int>();
+        static string file = "playerprefs.txt";
+        static Dictionary<string, int> values;
+
+        /// <summary>
+        /// Setting it reads the file again, as a new start of the program does.
+        /// </summary>
+        public static string path
+        {
+            get => file;
+            set
+            {
+                file = value;
+                values = null;
+            }
+        }
 
         static Dictionary<string, int> Values()
         {
-            if (loadedPath != path)
+            if (values == null)
             {
-                loadedPath = path;
-                values.Clear();
-                if (File.Exists(path))
-                    foreach (string line in File.ReadAllLines(path))
+                values = new Dictionary<string, int>();
+                if (File.Exists(file))
+                    foreach (string line in File.ReadAllLines(file))
                         values[line.Split('=')[0]] = int.Parse(line.Split('=')[1]);
             }
             return values;
@@ -158,7 +169,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (KeyValuePair<string, int> pair in values)
                 lines.Add(pair.Key + "=" + pair.Value);
-            File.WriteAllLines(path, lines);
+            File.WriteAllLines(file, lines);
         }
     }
 
