@@ -99,6 +99,7 @@ public class Scene
 
         Button(home, "Start", () => { levels.SetActive(true); pages.callCoroutine(); });
         Button(home, "Settings", () => settings.SetActive(true));
+        Button(settings, "CloseSettings", () => flow.closeMenu_Tween(1));
         Button(home, "RateUs", gc.RateUs);
         Button(home, "Share", gc.ShareThroughMyApp);
         Button(quit, "QuitYes", gc.quitApp);
