@@ -80,6 +80,8 @@ public class Scene
 
         GameObject pause = gc.PauseMenu_Obj = scene.Screen("Pause", false);
         GameObject completed = gc.Level_comp_Obj = gc.Level_Completed = scene.Screen("LevelCompleted", false);
+        // The level-completed menu has a GameOver_Manager of its own: its Replay runs there, since
+        // the game-over menu is closed then.
         GameOver_Manager completedMenu = completed.AddComponent<GameOver_Manager>();
         completedMenu.LevelText = scene.Text(completed, "Level", true);
         completedMenu.LoadingScreen = gc.LoadingScreen;
@@ -89,8 +91,8 @@ public class Scene
         gameOverMenu.LoadingScreen = gc.LoadingScreen;
         gameOverMenu.ImageCount = Obj("Countdown", gameOver);
         gameOverMenu.ImageCount.SetActive(false);
-        gameOverMenu.countText = Obj("Count", gameOverMenu.ImageCount).AddComponent<TextMeshProUGUI>();
-        scene.screens[scene.screens.Count - 1].texts.Add(gameOverMenu.countText);
+        gameOverMenu.countText = scene.Text(gameOver, "Count", true);
+        gameOverMenu.countText.transform.SetParent(gameOverMenu.ImageCount.transform);
         GameObject quit = gc.QuitScreen = scene.Screen("Quit", false);
         GameObject settings = scene.Screen("Settings", false);
         settings.AddComponent<settingsState>().Settings = Array.ConvertAll(new[] { "Sound", "Music", "Vibration" }, n => Obj(n, settings).AddComponent<Toggle>());

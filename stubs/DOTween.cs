@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public class Tween
     {
@@ -45,10 +45,6 @@ namespace DG.Tweening
                 onComplete?.Invoke();
             return done;
         }
-    }
-
-    public class Tweener : Tween
-    {
     }
 
     /// <summary>
@@ -115,12 +111,12 @@ namespace DG.Tweening
             return t;
         }
 
-        internal static Tweener To(Action begin, Action<float> apply, float duration) => Add(new Tweener { begin = begin, apply = apply, duration = duration });
+        internal static Tween To(Action begin, Action<float> apply, float duration) => Add(new Tween { begin = begin, apply = apply, duration = duration });
     }
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        public static Tween DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 start = default;
             return DOTween.To(() => start = target.localScale, p => target.localScale = start + (endValue - start) * p, duration);
@@ -129,19 +125,19 @@ namespace DG.Tweening
         /// <summary>
         /// Shakes out from the start value and comes back to it.
         /// </summary>
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
         {
             Vector3 start = default;
             return DOTween.To(() => start = target.localScale, p => target.localScale = start + punch * Shake(p, vibrato), duration);
         }
 
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1, bool snapping = false)
+        public static Tween DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1, bool snapping = false)
         {
             Vector3 start = default;
             return DOTween.To(() => start = target.localPosition, p => target.localPosition = start + punch * Shake(p, vibrato), duration);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        public static Tween DOMoveX(this Transform target, float endValue, float duration)
         {
             float start = 0;
             return DOTween.To(() => start = target.position.x, p =>
@@ -152,7 +148,7 @@ namespace DG.Tweening
             }, duration);
         }
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration)
+        public static Tween DOColor(this Image target, Color endValue, float duration)
         {
             Color s = default;
             return DOTween.To(() => s = target.color, p => target.color = new Color(s.r + (endValue.r - s.r) * p,

@@ -86,7 +86,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
@@ -137,7 +137,7 @@ namespace UnityEngine
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform GetChild(int index) => children[index];
         float angle => localRotation.angle + (parent == null ? 0 : parent.angle);
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity += force * ((mode == ForceMode2D.Impulse ? 1 : Time.deltaTime) / mass);
+            velocity += force * (1 / mass);
         }
     }
 
@@ -70,7 +70,7 @@ namespace UnityEngine
                 {
                     if (rb.bodyType == RigidbodyType2D.Dynamic)
                         rb.velocity += new Vector2(0, -9.81f * rb.gravityScale * h);
-                    if (rb.bodyType != RigidbodyType2D.Static && (rb.velocity.x != 0 || rb.velocity.y != 0))
+                    if (rb.velocity.x != 0 || rb.velocity.y != 0)
                         rb.transform.position += rb.velocity * h;
                 }
                 Contacts(colliders);
