@@ -19,17 +19,16 @@ namespace UnityEngine
         /// <summary>
         /// Copies the whole hierarchy; references into it point to the copy's matching objects.
         /// </summary>
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<Object, Object>();
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject copy = PlayerLoop.Clone(source, null, map);
+            GameObject copy = PlayerLoop.Clone(original, null, map);
             copy.name += "(Clone)";
             copy.transform.position = position;
             copy.transform.localRotation = rotation;
             PlayerLoop.CopyFields(map);
             PlayerLoop.Activate(copy);
-            return (T)map[original];
+            return copy;
         }
     }
 
@@ -134,10 +133,9 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
-        Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent => parentTransform;
+        public Transform parent { get; private set; }
         public Transform GetChild(int index) => children[index];
         float angle => localRotation.angle + (parent == null ? 0 : parent.angle);
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
@@ -156,7 +154,7 @@ namespace UnityEngine
             Vector3 worldPosition = position, worldScale = lossyScale;
             float worldAngle = angle;
             parent?.children.Remove(this);
-            parentTransform = newParent;
+            parent = newParent;
             newParent?.children.Add(this);
             localRotation = Quaternion.Euler(0, 0, worldAngle - (newParent == null ? 0 : newParent.angle));
             localScale = newParent == null ? worldScale : Unscale(worldScale, newParent.lossyScale);
