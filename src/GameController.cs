@@ -141,9 +141,9 @@ public class GameController : MonoBehaviour
 
     private void Update()
     {
-        // Escape pauses during play and opens the quit screen otherwise, but only while StartBtn
-        // is active in the hierarchy.
-        if (StartBtn.activeInHierarchy)
+        // Escape pauses during play and, while StartBtn is active in the hierarchy, opens the quit
+        // screen otherwise.
+        if (StartBtn.activeInHierarchy || GD.isPlaying)
         {
             if (GD.isPlaying)
             {
@@ -189,6 +189,7 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(1.2f);
         _instance.showDiamond();
         Daimond_pref.SetActive(false);
+        Destroy(Daimond_pref);
     }
     public IEnumerator CoinAnimation()
     {
@@ -200,6 +201,7 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(1.2f);
         _instance.scoreManager();
         coin_pref.SetActive(false);
+        Destroy(coin_pref);
     }
 
     public void PiecesAnim()
@@ -363,7 +365,7 @@ public class GameController : MonoBehaviour
 
     public void onColorturnRed()
     {
-        Log.transform.GetChild(0).GetComponent<Image>().DOColor(new Color(1, 0, 0, 0), 0.1f);
+        Log.transform.GetChild(0).GetComponent<Image>().DOColor(new Color(1, 0, 0, 1), 0.1f);
     }
 
     public void startTheGame(int Level)
@@ -534,7 +536,7 @@ public class GameController : MonoBehaviour
         }
         else if (randomLayer == 3)
         {
-            if (GD.ammo3 > 0)
+            if (GD.ammo[randomLayer] > 0)
             {
                 SpawnKnifes(KnifePrefab[randomLayer]);
             }
@@ -548,7 +550,7 @@ public class GameController : MonoBehaviour
             }
             else if (GD.ammo3 > 0)
             {
-                SpawnKnifes(KnifePrefab[1]);
+                SpawnKnifes(KnifePrefab[2]);
             }
             else
             {
@@ -770,6 +772,7 @@ public class GameController : MonoBehaviour
         foreach (GameObject a in spawnedKnifes)
         {
             a.SetActive(false);
+            Destroy(a);
         }
         spawnedKnifes.Clear();
 

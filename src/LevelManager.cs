@@ -77,9 +77,9 @@ public class LevelManager : MonoBehaviour
             {
                 if(j == 0&& i > 0)
                 {
-                    // For layer 2: 8 * Gen_SpinComb(0) + 14 = 8 * 1 + 14 = 22 as the first bracket
-                    // value.
-                    Barcket[j] = GD.LayerLimits[i-1]* Gen_SpinComb(i-1) + GD.LayerLimits[i];
+                    // The layer starts after the previous layer's last bracket: for layer 2,
+                    // 8 + 14 = 22 as the first bracket value.
+                    Barcket[j] = GD.Layer_levelBracket_Dic[i].Last() + GD.LayerLimits[i];
                 }
                 if(j==0&&i==0)
                 {
@@ -156,9 +156,7 @@ public class LevelManager : MonoBehaviour
         var reset = checkResetCOunt(lev);
         var spintype = spinGenerator(lev,lay);
 
-        // Levels has no value equality, so a new instance is never found and every call adds an
-        // entry.
-        if(!_levels.Contains( new Levels(ph,lev, lay, num,GD.score,false, reset,spintype)))
+        if(!_levels.Exists(l => l.Level_no == lev))
         _levels.Add(new Levels(ph, lev, lay, num, GD.score, false, reset,spintype));
         setLevels(lev, lay, num);
         
@@ -248,7 +246,7 @@ public class LevelManager : MonoBehaviour
                         count[i]= GD.LayerLimits[i] ;
                         break;
                     }
-                    if(lev> GD.LayerLimits[i]* Gen_SpinComb(i))
+                    if(lev> arr.Last())
                     {
                         count[i] = GD.LayerLimits[i];
                         break;

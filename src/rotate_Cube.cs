@@ -52,7 +52,7 @@ public class rotate_Cube : MonoBehaviour
     private void LateUpdate()
     {
         // Overridden every frame; rotation is driven by transform.Rotate in Update.
-        _rigidbody.angularVelocity = 1f;
+        _rigidbody.angularVelocity = 0f;
     }
 
     public void updateSpin()

@@ -13,7 +13,8 @@ public class GameTests
     {
         Game.Start();
         Assert.False(gc.LoadingScreen.activeSelf);
-        Assert.Equal(new[] { 8, 22, 34, 106, 240 }, Enumerable.Range(1, 5).Select(layers => GD.Layer_levelBracket_Dic[layers][0]));
+        Assert.Equal(new[] { 8, 22, 84, 250, 672 }, Enumerable.Range(1, 5).Select(layers => GD.Layer_levelBracket_Dic[layers][0]));
+        Assert.Equal(new[] { 8, 64, 224, 640, 1152 }, Enumerable.Range(1, 5).Select(layers => GD.Layer_levelBracket_Dic[layers].Last()));
         Assert.Contains("Sound: opening music", Game.Output);
     }
 
@@ -61,9 +62,9 @@ public class GameTests
         Level(20, new[] { 8, 12 }, true);
         // Level 23 is in the second bracket of two layers: spin 12, the outer log turning one way
         // and the inner the other.
-        Level(23, new[] { 8, 14 }, false);
+        Level(23, new[] { 8, 1 }, false);
         Assert.Equal(new[] { 1, -1 }, gc.Logs.Take(2).Select(l => l.GetComponent<rotate_Cube>().current_spin));
-        Level(65, new[] { 8, 14, 11 }, true);
+        Level(65, new[] { 8, 14, 1 }, true);
     }
 
     [Fact]
@@ -108,6 +109,12 @@ public class GameTests
         Assert.Equal(3, GD.Unlocked_Levels);
         Assert.Contains("U_Level=3", File.ReadAllText(PlayerPrefs.path));
         Assert.Contains("Leaderboard: post 3", Game.Output);
+
+        // The selector without arguments spawns a fourth layer's knife while that layer has ammo.
+        GD.Active_Layers = 4;
+        GD.ammo = new[] { 0, 0, 0, 1 };
+        GD.ammo1 = GD.ammo3 = 0;
+        Assert.Contains(3, Enumerable.Range(0, 64).Select(_ => { gc.KnifeSelector(); return GD.current_Layer; }).ToList());
     }
 
     [Fact]

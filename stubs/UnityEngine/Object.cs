@@ -30,6 +30,17 @@ namespace UnityEngine
             PlayerLoop.Activate(copy);
             return copy;
         }
+
+        /// <summary>
+        /// Takes the object and its children out of the scene at once, where Unity waits for the
+        /// frame's end.
+        /// </summary>
+        public static void Destroy(GameObject obj)
+        {
+            obj.activeSelf = false;
+            obj.transform.SetParent(null);
+            PlayerLoop.MakePrefab(obj);
+        }
     }
 
     public class GameObject : Object
