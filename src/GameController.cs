@@ -831,7 +831,7 @@ public class GameController : MonoBehaviour
         Debug.Log("levelAvg ::" + levelAvg);
         if (levelAvg != 0)
         {
-            scrollval = ((float)levelAvg) * 0.0078125f;
+            scrollval = levelAvg * 0.0078125f;
             if (scrollval == 0)
             {
                 levelScrollRect.verticalNormalizedPosition = 1f;

@@ -180,7 +180,7 @@ public class KnifeScript : MonoBehaviour
         {
             if (GD.SoundsSetting[2])
             {
-                Audio_Manager._instance.vibrate(long.Parse((500).ToString()));
+                Audio_Manager._instance.vibrate(500);
             }
             Audio_Manager._instance.PlayShurikenFailSound();
             // Hitting an obstacle resets the layer index to 0 before the next knife is picked.
@@ -214,7 +214,7 @@ public class KnifeScript : MonoBehaviour
             isActive = false;
             if (GD.SoundsSetting[2])
             {
-                Audio_Manager._instance.vibrate(long.Parse((500).ToString()));
+                Audio_Manager._instance.vibrate(500);
             }
             // Untagging first stops this knife matching further knives while it falls.
             gameObject.tag = "Untagged";
@@ -299,7 +299,7 @@ public class KnifeScript : MonoBehaviour
                 Debug.Log("Knife hit Log!");
                 if (GD.SoundsSetting[2])
                 {
-                    Audio_Manager._instance.vibrate(long.Parse((100).ToString()));
+                    Audio_Manager._instance.vibrate(100);
                 }
                 isActive = false;
                 GameController._instance.AnimateLog();

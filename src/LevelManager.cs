@@ -71,8 +71,8 @@ public class LevelManager : MonoBehaviour
 
         for (int i = 0;i < GD.Total_Layers; i++)
         {
-            int whileStart = Gen_SpinComb(i + 1);
-            int[] Barcket = new int[int.Parse(whileStart.ToString())];
+            int bracketCount = Gen_SpinComb(i + 1);
+            int[] Barcket = new int[bracketCount];
             for (int j=0; j < Barcket.Length;j++)
             {
                 if(j == 0&& i > 0)
@@ -120,7 +120,7 @@ public class LevelManager : MonoBehaviour
             res = 16;
         }
 
-        return int.Parse(res.ToString());
+        return (int)res;
         
     }
     IEnumerator GenerateSpins()

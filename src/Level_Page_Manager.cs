@@ -33,7 +33,7 @@ public class Level_Page_Manager : MonoBehaviour
         // 1152 matches the last level LayerGenerator maps to five layers.
         for (int i = 0; i < 1152; i++)
         {
-            GameObject LPref = Instantiate(LevelPrefab, transform.position, Quaternion.identity) as GameObject;
+            GameObject LPref = Instantiate(LevelPrefab, transform.position, Quaternion.identity);
 
             LPref.transform.SetParent(LevelPref_Parent);
             LPref.transform.localScale = new Vector3(1f, 1f, 1f);
