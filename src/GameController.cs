@@ -821,10 +821,9 @@ public class GameController : MonoBehaviour
     {
 
         float scrollval = 0;
-        float avg = 0;
         // Nine levels per row of the level list. 36 unlocked gives row 4, minus one is 3, scrolled
         // down 3/128 from the top.
-        avg = (((float)GD.Unlocked_Levels / 9));
+        float avg = (float)GD.Unlocked_Levels / 9;
         Debug.Log("AVG :" + avg);
         int levelAvg = (int)Math.Round(avg);
         levelAvg -= 1;

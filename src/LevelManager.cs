@@ -135,7 +135,6 @@ public class LevelManager : MonoBehaviour
             // Waits between layers so the load is spread across frames while the loading screen
             // shows.
             yield return new WaitForSeconds(1.2f);
-            res.ToArray();
             GD.Bracket_level_spins.Add(i + 1, res.ToArray());
             i++;
         }
@@ -204,7 +203,6 @@ public class LevelManager : MonoBehaviour
     public int[] countGenerater(int layer, int lev)
     {
         int[] count = new int[layer];
-        int[] _levelBracket = new int[layer];
         for (int i = 0; i < layer; i++)
         {
             if (i == 0 && lev <= GD.LayerLimits[i])

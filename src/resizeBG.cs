@@ -35,13 +35,10 @@ public class resizeBG : MonoBehaviour
         // Height in world units is 2 × orthographicSize; width follows the screen's aspect ratio.
         float worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 
-        Vector3 _transf_vec3 = transform.localScale;
-        _transf_vec3.x = worldScreenWidth / width;
-        transform.localScale = _transf_vec3;
-
-        Vector3 _transf_vec3_ = transform.localScale;
-        _transf_vec3_.y = worldScreenHeight / height;
-        transform.localScale = _transf_vec3_;
+        Vector3 scale = transform.localScale;
+        scale.x = worldScreenWidth / width;
+        scale.y = worldScreenHeight / height;
+        transform.localScale = scale;
 
     }
 }
