@@ -473,10 +473,10 @@ public class GameController : MonoBehaviour
     {
         for (int i = 0; i < GD.Active_Layers; i++)
         {
-            int GenOBJ = UnityEngine.Random.Range(0, 5);
+            int slot = UnityEngine.Random.Range(0, 5);
             // Picks one of five slots starting at i*2, so the slots of neighbouring layers
             // overlap. Diamonds needs at least 2*(Active_Layers-1)+5 entries.
-            int ObjIndex = (i * 2) + GenOBJ;
+            int ObjIndex = (i * 2) + slot;
             Diamonds[ObjIndex].SetActive(true);
         }
 
@@ -804,13 +804,13 @@ public class GameController : MonoBehaviour
         Ammo1Text.text = GD.totalAmmo.ToString();
     }
 
-    int i = 0;
+    int loadingIndex = 0;
     public void LoadingTextAnimationStart()
     {
-        loadingText.text = loadingArray[i];
-        i++;
-        if (i == 3)
-            i = 0;
+        loadingText.text = loadingArray[loadingIndex];
+        loadingIndex++;
+        if (loadingIndex == loadingArray.Length)
+            loadingIndex = 0;
     }
     public void LoadingTextAnimationStop()
     {

@@ -159,11 +159,11 @@ public class KnifeScript : MonoBehaviour
     }
     public void OnshurikenCollider(GameObject ShurikenPref,Transform trns)
     {
-        GameObject instantibleIcon= Instantiate(ShurikenPref, trns.position, Quaternion.identity);
+        GameObject shuriken= Instantiate(ShurikenPref, trns.position, Quaternion.identity);
         // Same knock-away velocity as a knife dislodged in a knife-on-knife hit.
-        instantibleIcon.GetComponent<Rigidbody2D>().velocity = new Vector2(20f, -40f);
-        instantibleIcon.transform.localScale = new Vector3(.6f, .6f, .6f);
-        instantibleIcon.GetComponent<KnifeScript>().enabled = false;
+        shuriken.GetComponent<Rigidbody2D>().velocity = new Vector2(20f, -40f);
+        shuriken.transform.localScale = new Vector3(.6f, .6f, .6f);
+        shuriken.GetComponent<KnifeScript>().enabled = false;
         
     }
 

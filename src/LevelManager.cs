@@ -162,17 +162,17 @@ public class LevelManager : MonoBehaviour
     }
     public bool checkBonusLevel(int lev)
     {
-        bool _bool = false;
+        bool isBonus = false;
         // Every fifth level is a bonus level.
         if (lev % 5 == 0)
         {
-            _bool = true;
+            isBonus = true;
         }
         else
         {
-            _bool = false;
+            isBonus = false;
         }
-        return _bool;
+        return isBonus;
     }
 
     public void setLevels (int level,int lay,int[] count)
