@@ -112,7 +112,7 @@ public class Scene
         gameOverMenu.ContinueBtn = Button(gameOver, "Continue", gc.checkDaimondAndPlay);
         Button(gameOver, "WatchVideo", gc.watchVideo);
         Button(gameOver, "Retry", () => gameOverMenu.ReplayLevel(4));
-        Button(gameOver, "GiveUp", () => { gc.gameoverCall(); flow.closeMenu_Tween(4); flow.PLayScreenToHome(); });
+        Button(gameOver, "GiveUp", () => { gc.gameoverCall(); flow.closeMenu_Tween(4); flow.PlayScreenToHome(); });
         Button(completed, "Next", () => { gc.Goto_nextLevel(); flow.closeMenu_Tween(3); });
         Button(completed, "Replay", () => completedMenu.ReplayLevel(3));
         Button(purchase, "FreeDiamonds", gc.watchVideo_WithoutContinue);

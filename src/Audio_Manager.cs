@@ -35,7 +35,7 @@ public class Audio_Manager : MonoBehaviour
         PlayEffect(CoinClip);
     }
 
-    public void PlayshurieknThrowSound()
+    public void PlayShurikenThrowSound()
     {
         PlayEffect(ThrowClip);
     }
@@ -45,7 +45,7 @@ public class Audio_Manager : MonoBehaviour
         PlayEffect(FailClip);
     }
 
-    public void PLayLogSDestroySound()
+    public void PlayLogsDestroySound()
     {
         PlayEffect(LogsDestroyClip);
     }

@@ -244,7 +244,7 @@ public class GameController : MonoBehaviour
     {
 
         GD.isPlaying = false;
-        ScreenFlowManager._instance.PLayScreenToHome();
+        ScreenFlowManager._instance.PlayScreenToHome();
         resetKnifes();
         _OpeningSound.clip = _OpeingSoundClip;
         _OpeningSound.Play();
@@ -253,7 +253,7 @@ public class GameController : MonoBehaviour
     public void On_LevelCompleted()
     {
         GD.isPlaying = false;
-        ScreenFlowManager._instance.OPenLevelCompletedScreen();
+        ScreenFlowManager._instance.OpenLevelCompletedScreen();
         // An interstitial is shown on every fifth ended round, alternating between the two ad
         // providers. The counter is shared with the game-over path.
         GD.Ad_session_Count += 1;

@@ -137,7 +137,7 @@ public class KnifeScript : MonoBehaviour
                 // Bonus levels never consume ammo.
                 GD.ammo[GD.current_Layer]--;
             }
-            Audio_Manager._instance.PlayshurieknThrowSound();
+            Audio_Manager._instance.PlayShurikenThrowSound();
             GameController._instance.AmmoManager();
            
             Debug.Log("Knife Throw!");
@@ -315,7 +315,7 @@ public class KnifeScript : MonoBehaviour
                     Debug.Log("Destroy logs called!");
                     GameController._instance.PiecesAnim();
                     GameController._instance.scoreManager();
-                    Audio_Manager._instance.PLayLogSDestroySound();
+                    Audio_Manager._instance.PlayLogsDestroySound();
                     
                 }
 

@@ -35,7 +35,7 @@ public class ScreenFlowManager : MonoBehaviour
         GameController._instance.PauseMenu_Obj.SetActive(true);
     }
 
-    public void OPenLevelCompletedScreen()
+    public void OpenLevelCompletedScreen()
     {
         GameController._instance.Level_comp_Obj.SetActive(true);
     }
@@ -52,7 +52,7 @@ public class ScreenFlowManager : MonoBehaviour
         GameController._instance.QuitScreen.SetActive(true);
     }
 
-    public void PLayScreenToHome()
+    public void PlayScreenToHome()
     {
         closeMenu_Tween(2);
         GameController._instance.StartBtn.SetActive(true);
