@@ -285,7 +285,7 @@ public class GameController : MonoBehaviour
         GD.Current_Level -= 1;
         PhaseGenerator(GD.Current_Level);
         Level_Page_Manager._instance.updateLevels();
-        LevalAddOns();
+        LevelAddOns();
     }
 
     public void Goto_nextLevel()
@@ -294,7 +294,7 @@ public class GameController : MonoBehaviour
         // right away.
         StartCoroutine(GotoNextLev());
         GD.isPlaying = true;
-        LevalAddOns();
+        LevelAddOns();
 
     }
 
@@ -389,7 +389,7 @@ public class GameController : MonoBehaviour
         _instance.scoreManager();
         StartBtn.SetActive(false);
         GD.isPlaying = true;
-        LevalAddOns();
+        LevelAddOns();
     }
 
     public void levelSetter()
@@ -876,7 +876,7 @@ public class GameController : MonoBehaviour
             GD.airOn = false;
         }
     }
-    void SetSpinPendulam()
+    void SetSpinPendulum()
     {
         GD.spinOn = true;
         objStakale.gameObject.SetActive(false);
@@ -935,7 +935,7 @@ public class GameController : MonoBehaviour
             WindAnimation[0].SetActive(false);
         }
     }
-    void LevalAddOns()
+    void LevelAddOns()
     {
         // Each level starts by clearing spin, obstacle and wind. Levels 6–10 add the swinging
         // throw, 11–15 the obstacle, 16–20 wind, and above 20 wind plus either extra at random.
@@ -945,7 +945,7 @@ public class GameController : MonoBehaviour
             if (GD.Current_Level <= 10)
             {
                 SetSpinToNormal();
-                SetSpinPendulam();
+                SetSpinPendulum();
             }
             else if (GD.Current_Level <= 15)
             {
@@ -974,7 +974,7 @@ public class GameController : MonoBehaviour
 
                 if (b == 1)
                 {
-                    SetSpinPendulam();
+                    SetSpinPendulum();
                     Debug.LogError("Spinnnnnnnnnnnnn");
                 }
             }

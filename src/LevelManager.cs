@@ -65,34 +65,34 @@ public class LevelManager : MonoBehaviour
     /// For each layer count, builds cumulative level numbers where a full set of throws is reached,
     /// stepping by that layer's limit.
     /// </summary>
-    public void initializeLevelBarcket()
+    public void initializeLevelBracket()
     {
         
 
         for (int i = 0;i < GD.Total_Layers; i++)
         {
             int bracketCount = Gen_SpinComb(i + 1);
-            int[] Barcket = new int[bracketCount];
-            for (int j=0; j < Barcket.Length;j++)
+            int[] Bracket = new int[bracketCount];
+            for (int j=0; j < Bracket.Length;j++)
             {
                 if(j == 0&& i > 0)
                 {
                     // The layer starts after the previous layer's last bracket: for layer 2,
                     // 8 + 14 = 22 as the first bracket value.
-                    Barcket[j] = GD.Layer_levelBracket_Dic[i].Last() + GD.LayerLimits[i];
+                    Bracket[j] = GD.Layer_levelBracket_Dic[i].Last() + GD.LayerLimits[i];
                 }
                 if(j==0&&i==0)
                 {
-                    Barcket[j] = GD.LayerLimits[i];
+                    Bracket[j] = GD.LayerLimits[i];
                 }
                 if(j > 0)
                 {
-                    Barcket[j] = Barcket[j - 1] + GD.LayerLimits[i];
+                    Bracket[j] = Bracket[j - 1] + GD.LayerLimits[i];
                 }
             }
-            GD.Layer_levelBracket_Dic.Add(i+1,Barcket);
+            GD.Layer_levelBracket_Dic.Add(i+1,Bracket);
             Debug.Log("Layer added = " + (i+1));
-            foreach(int k in Barcket)
+            foreach(int k in Bracket)
             {
                 Debug.Log("Layer " + (i+1) + " = " + k);
             }
@@ -138,7 +138,7 @@ public class LevelManager : MonoBehaviour
             GD.Bracket_level_spins.Add(i + 1, res.ToArray());
             i++;
         }
-        initializeLevelBarcket();
+        initializeLevelBracket();
 
         
        
@@ -152,7 +152,7 @@ public class LevelManager : MonoBehaviour
         }
         int lay = LayerGenerator(lev);
         int[] num = countGenerater(lay,lev);
-        var reset = checkResetCOunt(lev);
+        var reset = checkResetCount(lev);
         var spintype = spinGenerator(lev,lay);
 
         if(!_levels.Exists(l => l.Level_no == lev))
@@ -295,7 +295,7 @@ public class LevelManager : MonoBehaviour
 
 
 
-    public bool checkResetCOunt(int lev)
+    public bool checkResetCount(int lev)
     {
         bool _countReset;
         // True for levels 1, 8, 15, ... (one past a multiple of 7).
