@@ -54,7 +54,7 @@ public static class GD
     public static int adFreeVer = 0;
 
     public static Dictionary<int, int[]> Bracket_level_spins = new Dictionary<int, int[]>();
-    public static int[] spins = new int[5];
+    public static int[] spins = new int[Total_Layers];
     public static bool is_waitingForReward;
     public static Dictionary<int,int[]> Spin_Dic = new Dictionary<int,int[]>();
     /// <summary>

@@ -212,9 +212,9 @@ public class LevelManager : MonoBehaviour
             else if (i == 0 && lev > GD.LayerLimits[i])
             {
                 count[i] = lev - GD.LayerLimits[i];
-                if (count[i] > 8)
+                if (count[i] > GD.LayerLimits[i])
                 {
-                    count[i] = 8;
+                    count[i] = GD.LayerLimits[i];
                 }
             }
             if (i == 1 && lev <= GD.LayerLimits[i])
